@@ -2,24 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Jalnovik.EDS.ExcelAddIn.DataEntityBase;
-using Jalnovik.EDS.ExcelAddIn.Core.Service;
+using Jalnovik.EDS.ExcelAddIn.DataEntity.FM;
 using Jalnovik.EDS.ExcelAddIn.Core;
 using Jalnovik.EDS.ExcelAddIn.Core.Const;
-using Jalnovik.EDS.ExcelAddIn.Core.Service.Dto;
 using Jalnovik.EDS.ExcelAddIn.Business.Base;
 using Velririx.EDS.EPD.File.Data;
-using Jalnovik.EDS.ExcelAddIn.Commons.Log;
-using Jalnovik.EDS.ExcelAddIn.Business.FM;
-using Jalnovik.EDS.ExcelAddIn.DataEntity.CPrice;
-using Jalnovik.EDS.ExcelAddIn.Commons.Extension;
-using Jalnovik.EDS.ExcelAddIn.Core.Helper;
 using System.Linq.Expressions;
-using Jalnovik.EDS.ExcelAddIn.Core.Service.Dto.FM;
-using Jalnovik.EDS.ExcelAddIn.Core.Service.CPrice.Dto.UI;
-using Jalnovik.EDS.ExcelAddIn.Core.Service.FM;
-using Jalnovik.EDS.ExcelAddIn.Core.Service.Dto.FM.Jk;
-using Jalnovik.EDS.ExcelAddIn.Core.DataConst;
-using Jalnovik.EDS.ExcelAddIn.Business.Common.FileEntities;
 using Jalnovik.EGI.PlatformService.Contract.Dto;
 
 namespace Jalnovik.EDS.ExcelAddIn.Business.CPrice
@@ -245,6 +233,8 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.CPrice
                 entity.XyTableEntities = entity.GetEntityListFromCache<XYTableEntity>(list);
             }
             #endregion
+            entity.TitleId = entity.GetEntityListFromCache<TitleCAEntity>(entity.GetRangeConfigByFindName("TitleId"))?.FirstOrDefault();
+            entity.PackagedPartEntitys = entity.GetEntityListFromCache<PackagedPartEntity>(entity.GetRangeConfigByFindName("PackagedPart"));
             return entity;
         }
     }

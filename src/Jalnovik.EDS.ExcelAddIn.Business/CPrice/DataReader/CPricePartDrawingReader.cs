@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Jalnovik.EDS.ExcelAddIn.Business.Base;
-using Jalnovik.EDS.ExcelAddIn.Commons.Log;
 using Jalnovik.EDS.ExcelAddIn.DataEntityBase;
 using Jalnovik.EGI.PlatformService.Contract.Dto;
 
