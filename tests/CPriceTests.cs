@@ -72,6 +72,9 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.Tests
             Assert.Equal((23, 24), sub.RowRange);
             CustomKeyValuePair result = Assert.Single(Assert.Single(sub.Condition).Results);
             Assert.Equal(("PN", "_C"), (result.Key, result.Value));
+            Rows("Table")[19] = new Dictionary<string, string> { ["Condition"] = "L > 5" };
+            InvalidOperationException error = Assert.Throws<InvalidOperationException>(() => new CPriceTableReader(FileData.Instance.RangeConfigInfoCollections["Table"]).GetDataListWithFullRange());
+            Assert.Contains("Table, row 19", error.Message);
         }
 
         [Fact]
@@ -109,7 +112,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.Tests
         }
 
         [Fact]
-        public void DeleteIdTableDeletesAndRemarkedEntityIsLeftOut()
+        public void DeleteIdTableDeletesAndRemarkedEntityOrMissingTableIsLeftOut()
         {
             Rows("Table")[25] = new Dictionary<string, string> { ["TableType"] = "DeleteId", ["ID"] = "P09" };
             Rows("Table")[26] = new Dictionary<string, string> { ["Condition"] = "L > 500" };
@@ -117,6 +120,8 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.Tests
             string vb = CompileLines();
             Assert.Contains("Public Sub SelectPart_25()|If L > 500 Then|Else|Exit Sub|End If|Bom.IsDelete = True|Bom.ID = \"P09\"|End Sub", vb);
             Assert.DoesNotContain("SelectPart_27", vb);
+            FileData.Instance.RangeConfigInfoCollections.Remove("Table");
+            Assert.DoesNotContain("SelectPart_", CompileLines());
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -75,7 +76,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.Base
                 int rowIndex = row.RowIndex;
                 if (row.Data.TryGetValue("Condition", out string condition))
                 {
-                    TableEntityBase target = current.SubEntityList?.LastOrDefault() ?? current;
+                    TableEntityBase target = current?.SubEntityList?.LastOrDefault() ?? current ?? throw new InvalidOperationException($"Range {Config.RangeFullInfo.Name}, row {rowIndex}: no entity row stands above this condition row.");
                     target.Condition ??= new List<ConditionResult>();
                     target.Condition.Add(new ConditionResult { Condition = condition, Results = row.Data.Where(o => o.Key != "Condition").Select(o => new CustomKeyValuePair { Key = o.Key, Value = o.Value }).ToList() });
                     target.RowRange = (target.RowRange.First, rowIndex);

@@ -46,7 +46,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.CPrice
 
         private void CompileTableEntities(List<TableEntityBase> listEnt)
         {
-            foreach (TableEntityBase ent in listEnt)
+            foreach (TableEntityBase ent in listEnt ?? new List<TableEntityBase>())
             {
                 if (((ent.SubEntityList != null) && (ent.SubEntityList.Count > 0)))
                 {
