@@ -109,8 +109,8 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.CPrice
                 VBFunction func = retValue.PartInfoFunction;
                 if (!string.IsNullOrEmpty(Parser.AssistantInfo.ParaTo))
                 {
-                    Dictionary<string, string> errorInfo = SerializationHelper.ParseParaTo(Parser.AssistantInfo.ParaTo, ",", ">");
-                    foreach (KeyValuePair<string, string> item in errorInfo)
+                    Dictionary<string, string> paraToValues = SerializationHelper.ParseParaTo(Parser.AssistantInfo.ParaTo, ",", ">");
+                    foreach (KeyValuePair<string, string> item in paraToValues)
                     {
                         VBStatement statement = new VBStatementConst(Bom.Name + ".TempParams(\"" + item.Key + "\") = " + (item.Value.StartsWith("V:") == true ? item.Value.Substring(2) : item.Value));
                         func.AddStatement(statement);
