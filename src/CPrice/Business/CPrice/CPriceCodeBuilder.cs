@@ -199,7 +199,7 @@ namespace Jalnovik.EDS.ExcelAddIn.Business.CPrice
             SelectParkPart.IsPublic = true;
             SelectParkPart.IsSub = true;
             computeFM.Body.AddStatement(SelectParkPart.GenCallStatement());
-            if (((parkitem).Condition == null))
+            if ((parkitem.Condition == null))
             {
                 this.ClassObject.AddFucntion(SelectParkPart);
                 FmItemCodeBuild(parkitem, SelectParkPart.Body);
